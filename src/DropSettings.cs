@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DropSettings : MonoBehaviour {
+
+	void OnMouseDown()
+    {
+        // Deletes every saved key, including all gem counts.
+        PlayerPrefs.DeleteAll();
+    }
+}
