@@ -49,10 +49,10 @@ public class JobTests : SceneTest {
 
 	[Fact]
 	public void Stand_DealerOpensDrawsToSeventeenAndPays() {
-		Deal(0);	// dealer K and 5 draws a Q
+		Deal(7);	// dealer 8 and 8 draws a J
 		Tap("Button2");
-		Assert.Equal(new[] { "[KH]", "[5S]", "[QC]", "[2S]", "[5H]" }, Cards());
-		Assert.Equal("25", Text("TEXT_DealerPoints"));
+		Assert.Equal(new[] { "[8D]", "[8S]", "[JH]", "[10H]", "[4C]" }, Cards());
+		Assert.Equal("26", Text("TEXT_DealerPoints"));
 		Assert.Contains("WinLoseBanner [win]", Engine.Screen());
 		Assert.StartsWith("I've got a total over 21", Text("TEXT_Speech"));
 		Assert.Equal(470, gc.Balance);

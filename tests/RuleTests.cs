@@ -19,6 +19,15 @@ public class RuleTests : SceneTest {
 	}
 
 	[Fact]
+	public void Dealer_StandsOnSeventeen() {
+		Deal(84);	// dealer 7 and K, player A and 8
+		Tap("Button2");
+		Assert.Equal(4, Cards().Length);
+		Assert.Equal("17", Text("TEXT_DealerPoints"));
+		Assert.Equal(470, gc.Balance);
+	}
+
+	[Fact]
 	public void Bets_ASmallBalanceSkipsEmptySizes() {
 		PlayerPrefs.SetInt("balance", 10);
 		Restart();
