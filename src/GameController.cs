@@ -281,7 +281,6 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 		} else {
 			Button2.GetComponent<SpriteRenderer>().sprite = ButtonSprites_Bet[1];
 		}
-		Button2.GetComponent<BoxCollider2D>().enabled = isEnabled;
 	}
 
 	void HitButtonEnabled(bool isEnabled) {
@@ -290,7 +289,6 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 		} else {
 			Button3.GetComponent<SpriteRenderer>().sprite = ButtonSprites_Bet[2];
 		}
-		Button3.GetComponent<BoxCollider2D>().enabled = isEnabled;
 	}
 
 

@@ -29,7 +29,8 @@ public class JobTests : SceneTest {
 
 	[Fact]
 	public void Deal_TakesTheStakeAndDealsTwoCardsEach() {
-		Deal(0);	// dealer K covered and 5, player 2 and 5
+		Random.InitState(0);	// dealer K covered and 5, player 2 and 5
+		Tap("Button3");
 		Assert.Equal(new[] { "[cover]", "[5S]", "[2S]", "[5H]" }, Cards());
 		Assert.Equal("5", Text("TEXT_DealerPoints"));
 		Assert.Equal("7", Text("TEXT_PlayerPoints"));

@@ -50,7 +50,8 @@ public class RuleTests : SceneTest {
 
 	[Fact]
 	public void Push_ReturnsTheStakeAndAddsOneProgress() {
-		Deal(17);	// 19 against 19
+		Random.InitState(17);	// 19 against 19
+		Tap("Button2");
 		Tap("Button2");
 		Assert.Contains("WinLoseBanner [draw]", Engine.Screen());
 		Assert.Equal(450, gc.Balance);
