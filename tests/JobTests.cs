@@ -17,6 +17,7 @@ public class JobTests : SceneTest {
 		Assert.Equal("1", Text("TEXT_Level"));
 		Assert.Equal("0%", Text("TEXT_LevelProgress"));
 		Assert.Equal(450, PlayerPrefs.GetInt("record"));
+		Assert.Equal(450, PlayGamesPlatform.Instance.Scores["richness"]);	// signed in
 	}
 
 	[Fact]
