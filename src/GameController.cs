@@ -612,12 +612,12 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 			StartCoroutine (AnimateInsurance (AI_TO_DEALER));
 		}
 		// Payouts include the returned stake. A bet of 10 pays 20 on a win, 40 when doubled, and
-		// 15 on a blackjack.
+		// 25 on a blackjack (3 to 2).
 		if (reason == PLAYER_BLACKJACK) {
 			if (isDouble) {
 				SetBalance (3 * BetValues[CurrentBet_id]);
 			} else {
-				SetBalance (Mathf.CeilToInt (1.5f * BetValues[CurrentBet_id]));
+				SetBalance (Mathf.CeilToInt (2.5f * BetValues[CurrentBet_id]));
 			}
 		} else {
 			if (isDouble) {
@@ -883,21 +883,18 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 
 	void CalcBetAmounts() {
 		if (Balance > 10) {
-			// Integer division happens first, so the balance is floored to tens: 457 gives 45, and
-			// 30 percent of 450 is 135.
-			int minBet = Mathf.CeilToInt (Balance / 10);
+			// The balance is rounded up to tens: 457 gives 46, and 30 percent of 460 is 138.
+			int minBet = Mathf.CeilToInt (Balance / 10f);
 			BetValues [BET_1] = Balance;
 			for (int i=1; i<BET_AMOUNTS_SIZE; i++) {
 				BetValues [i] = (minBet*10) * BetAmountsProportions [i] / 100; 
 				//round up to 10
-				BetValues [i] = 10 * Mathf.CeilToInt (BetValues [i] / 10);
+				BetValues [i] = 10 * Mathf.CeilToInt (BetValues [i] / 10f);
 			}
 		} else {	//balance less than 10
 			BetValues [BET_1] = Balance;
 			for (int i=1; i<BET_AMOUNTS_SIZE; i++) {
-				// For a balance under 11, the integer percent often comes out 0; those slots are
-				// skipped when choosing a bet.
-				BetValues [i] = Mathf.CeilToInt (Balance * BetAmountsProportions [i] / 100);
+				BetValues [i] = Mathf.CeilToInt (Balance * BetAmountsProportions [i] / 100f);
 			}
 		}
 	}

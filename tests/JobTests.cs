@@ -13,7 +13,7 @@ public class JobTests : SceneTest {
 	public void Start_GreetsAndLoadsAFirstStart() {
 		Assert.StartsWith("Welcome!", Text("TEXT_Speech"));
 		Assert.Equal("450", Text("TEXT_Balance"));
-		Assert.Equal("20", Text("TEXT_BetAmount"));
+		Assert.Equal("30", Text("TEXT_BetAmount"));
 		Assert.Equal("1", Text("TEXT_Level"));
 		Assert.Equal("0%", Text("TEXT_LevelProgress"));
 		Assert.Equal(450, PlayerPrefs.GetInt("record"));
@@ -22,7 +22,7 @@ public class JobTests : SceneTest {
 
 	[Fact]
 	public void BetAmountButton_CyclesBetsMadeFromTheBalance() {
-		foreach (string bet in new[] { "60", "130", "220", "450", "20" }) {
+		foreach (string bet in new[] { "70", "140", "230", "450", "30" }) {
 			Tap("BetAmountButton");
 			Assert.Equal(bet, Text("TEXT_BetAmount"));
 		}
@@ -35,7 +35,7 @@ public class JobTests : SceneTest {
 		Assert.Equal(new[] { "[cover]", "[5S]", "[2S]", "[5H]" }, Cards());
 		Assert.Equal("5", Text("TEXT_DealerPoints"));
 		Assert.Equal("7", Text("TEXT_PlayerPoints"));
-		Assert.Equal(430, gc.Balance);
+		Assert.Equal(420, gc.Balance);
 		Assert.True(gc.IsGameGoing());
 	}
 
@@ -46,7 +46,7 @@ public class JobTests : SceneTest {
 		Assert.Equal("23", Text("TEXT_PlayerPoints"));
 		Assert.Contains("WinLoseBanner [lose]", Engine.Screen());
 		Assert.StartsWith("You have a total over 21", Text("TEXT_Speech"));
-		Assert.Equal(430, gc.Balance);
+		Assert.Equal(420, gc.Balance);
 	}
 
 	[Fact]
@@ -57,7 +57,7 @@ public class JobTests : SceneTest {
 		Assert.Equal("26", Text("TEXT_DealerPoints"));
 		Assert.Contains("WinLoseBanner [win]", Engine.Screen());
 		Assert.StartsWith("I've got a total over 21", Text("TEXT_Speech"));
-		Assert.Equal(470, gc.Balance);
+		Assert.Equal(480, gc.Balance);
 	}
 
 	[Fact]
@@ -66,7 +66,7 @@ public class JobTests : SceneTest {
 		Tap("Button1");
 		Assert.Equal("17", Text("TEXT_PlayerPoints"));
 		Assert.False(gc.IsGameGoing());
-		Assert.Equal(490, gc.Balance);
+		Assert.Equal(510, gc.Balance);
 	}
 
 	[Fact]
@@ -75,7 +75,7 @@ public class JobTests : SceneTest {
 		Assert.False(gc.IsGameGoing());
 		Assert.True(Shown("PlayerBlackjackBanner"));
 		Assert.StartsWith("You've got a blackjack", Text("TEXT_Speech"));
-		Assert.Equal(460, gc.Balance);
+		Assert.Equal(495, gc.Balance);	// 3 to 2
 	}
 
 	[Fact]
@@ -84,11 +84,11 @@ public class JobTests : SceneTest {
 		Assert.True(Shown("InsuranceButton"));
 		Assert.StartsWith("Want to buy insurance", Text("TEXT_Speech"));
 		Tap("InsuranceButton");
-		Assert.Equal(420, gc.Balance);
+		Assert.Equal(405, gc.Balance);
 		Assert.False(Shown("InsuranceButton"));
 		Tap("Button2");
 		Assert.StartsWith("I've got a blackjack", Text("TEXT_Speech"));
-		Assert.Equal(440, gc.Balance);
+		Assert.Equal(435, gc.Balance);
 	}
 
 	[Fact]
@@ -210,10 +210,10 @@ public class JobTests : SceneTest {
 		Tap("Gem1");
 		Tap("ButtonBuyItem");
 		Restart();
-		Assert.Equal("370", Text("TEXT_Balance"));
+		Assert.Equal("380", Text("TEXT_Balance"));
 		Assert.Equal("2", Text("TEXT_Level"));
 		Assert.Equal("1", Text("TEXT_Amount1"));
-		Assert.Equal(490, PlayerPrefs.GetInt("record"));
+		Assert.Equal(500, PlayerPrefs.GetInt("record"));
 		Tap("ButtonExitController");
 		Tap("DropSettings");
 		Restart();

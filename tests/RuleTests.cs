@@ -24,15 +24,15 @@ public class RuleTests : SceneTest {
 		Tap("Button2");
 		Assert.Equal(4, Cards().Length);
 		Assert.Equal("17", Text("TEXT_DealerPoints"));
-		Assert.Equal(470, gc.Balance);
+		Assert.Equal(480, gc.Balance);
 	}
 
 	[Fact]
-	public void Bets_ASmallBalanceSkipsEmptySizes() {
+	public void Bets_ASmallBalanceRoundsSizesUp() {
 		PlayerPrefs.SetInt("balance", 10);
 		Restart();
 		Assert.Equal("1", Text("TEXT_BetAmount"));
-		foreach (string bet in new[] { "3", "5", "10", "1" }) {
+		foreach (string bet in new[] { "2", "3", "5", "10", "1" }) {
 			Tap("BetAmountButton");
 			Assert.Equal(bet, Text("TEXT_BetAmount"));
 		}
@@ -155,8 +155,8 @@ public class RuleTests : SceneTest {
 		Assert.True(Engine.Tap("BetAmountButton"));
 		Assert.True(Engine.Tap("Button1"));
 		Engine.Run();
-		Assert.Equal("20", Text("TEXT_BetAmount"));
+		Assert.Equal("30", Text("TEXT_BetAmount"));
 		Assert.Equal(5, Cards().Length);
-		Assert.Equal(470, gc.Balance);
+		Assert.Equal(480, gc.Balance);
 	}
 }
