@@ -425,17 +425,18 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 	}
 
 	void ShowInsurance() {
-		// Integer division happens before CeilToInt, so an odd bet rounds down: a bet of 15 gives
-		// insurance 7.
-		InsuranceValue = Mathf.CeilToInt (BetValues [CurrentBet_id] / 2);
+		// An odd bet rounds up: a bet of 15 gives insurance 8.
+		InsuranceValue = Mathf.CeilToInt (BetValues [CurrentBet_id] / 2f);
 		if (Balance >= InsuranceValue) {
 			InsuranceButton.GetComponent<SpriteRenderer>().enabled = true;
+			InsuranceButton.GetComponent<BoxCollider2D>().enabled = true;
 			Speak ("Want to buy insurance for the half of your bet?");
 		}
 	}
 
 	void HideInsurance() {
 		InsuranceButton.GetComponent<SpriteRenderer>().enabled = false;
+		InsuranceButton.GetComponent<BoxCollider2D>().enabled = false;
 		ShutUp ();
 	}
 
@@ -551,9 +552,9 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 			ShowDealerBlackjack ();
 			Speak ("I've got a blackjack and win. Make next bet, please.");
 			if (isInsuranced) {
-				// Insurance pays 2 to 1: the cost back plus twice the cost is not paid, only twice
-				// the cost, so an insurance of 5 returns 10.
-				SetBalance (InsuranceValue * 2);
+				// Insurance pays 2 to 1: the cost back plus twice the cost, so an insurance of 5
+				// returns 15.
+				SetBalance (InsuranceValue * 3);
 				StartCoroutine (AnimateInsurance (AI_TO_PLAYER));
 			}
 		} else if (reason == PLAYER_BUST) {
@@ -561,7 +562,7 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 			if (ThisIsBlackjack (DealerCards)) {
 				ShowDealerBlackjack ();
 				if (isInsuranced) {
-					SetBalance (InsuranceValue * 2);
+					SetBalance (InsuranceValue * 3);
 					StartCoroutine (AnimateInsurance (AI_TO_PLAYER));
 				}
 			} else {
@@ -644,7 +645,7 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 			ShowPlayerBlackjack ();
 			Speak ("Double blackjack, perfect hands!");
 			if (isInsuranced) {
-				SetBalance (InsuranceValue*2);
+				SetBalance (InsuranceValue*3);
 				StartCoroutine (AnimateInsurance (AI_TO_PLAYER));
 			}
 		} else {		//PUSH_REGULAR

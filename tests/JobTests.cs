@@ -85,10 +85,10 @@ public class JobTests : SceneTest {
 		Assert.StartsWith("Want to buy insurance", Text("TEXT_Speech"));
 		Tap("InsuranceButton");
 		Assert.Equal(405, gc.Balance);
-		Assert.False(Shown("InsuranceButton"));
+		Assert.False(Shown("InsuranceButton") || Engine.Tap("InsuranceButton"));
 		Tap("Button2");
 		Assert.StartsWith("I've got a blackjack", Text("TEXT_Speech"));
-		Assert.Equal(435, gc.Balance);
+		Assert.Equal(450, gc.Balance);	// 2 to 1 covers the lost stake
 	}
 
 	[Fact]
