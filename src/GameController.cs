@@ -268,7 +268,7 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 
 	void DoubleButtonEnabled(bool isEnabled) {
 		if (isEnabled) {
-			Button1.GetComponent<SpriteRenderer>().sprite = ButtonSprites[0];;
+			Button1.GetComponent<SpriteRenderer>().sprite = ButtonSprites[0];
 		} else {
 			Button1.GetComponent<SpriteRenderer>().sprite = DisabledDoubleSprite;
 		}
@@ -277,7 +277,7 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 
 	void StandButtonEnabled(bool isEnabled) {
 		if (isEnabled) {
-			Button2.GetComponent<SpriteRenderer>().sprite = ButtonSprites[1];;
+			Button2.GetComponent<SpriteRenderer>().sprite = ButtonSprites[1];
 		} else {
 			Button2.GetComponent<SpriteRenderer>().sprite = ButtonSprites_Bet[1];
 		}
@@ -285,7 +285,7 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 
 	void HitButtonEnabled(bool isEnabled) {
 		if (isEnabled) {
-			Button3.GetComponent<SpriteRenderer>().sprite = ButtonSprites[2];;
+			Button3.GetComponent<SpriteRenderer>().sprite = ButtonSprites[2];
 		} else {
 			Button3.GetComponent<SpriteRenderer>().sprite = ButtonSprites_Bet[2];
 		}
@@ -732,7 +732,7 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 
 		Card card = new Card ();
 		card.index = GetFreeCard ();
-		card.obj = Instantiate (PREFAB_Card, Vector3.zero, Quaternion.identity) as GameObject;
+		card.obj = Instantiate (PREFAB_Card, Vector3.zero, Quaternion.identity);
 		card.obj.GetComponent<SpriteRenderer>().sprite = CardSprites [card.index];
 		cards.Add (card);
 		return card;
@@ -826,8 +826,8 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 		isBetAnimating = true;
 		// The copies fly away and are destroyed; the originals are only hidden, so they can be
 		// shown for the next bet.
-		GameObject PlayerBetCopy = Instantiate(PlayerBet) as GameObject;
-		GameObject PlayerBetDoubleCopy = Instantiate(PlayerBetDouble) as GameObject;
+		GameObject PlayerBetCopy = Instantiate(PlayerBet);
+		GameObject PlayerBetDoubleCopy = Instantiate(PlayerBetDouble);
 		PlayerBet.GetComponent<SpriteRenderer>().enabled = false;
 		PlayerBetDouble.GetComponent<SpriteRenderer>().enabled = false;
 
@@ -845,8 +845,8 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 	}
 
 	IEnumerator AnimateInsurance(int mode) {
-		isInsAnimating = true;;
-		GameObject InsuranceCopy = Instantiate(PlayerInsurance) as GameObject;
+		isInsAnimating = true;
+		GameObject InsuranceCopy = Instantiate(PlayerInsurance);
 		PlayerInsurance.GetComponent<SpriteRenderer>().enabled = false;
 
 		if (mode == AI_TO_DEALER) {	//move towards dealer
@@ -1107,7 +1107,7 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 			} else {
 				break;
 			}
-			obj.GetComponent<Text>().color = new Color(1,1,1,alpha);
+			obj.color = new Color(1,1,1,alpha);
 			obj.transform.Translate(Vector2.left * Time.deltaTime *1.5f,Camera.main.transform);
 		}	
 		// Puts the text back where it started so the next animation begins there; the alpha stays
