@@ -135,7 +135,7 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 	/// <summary>
 	/// Index into BetValues; BET_1 is the largest bet and BET_5 the smallest.
 	/// </summary>
-	private int CurrentBet_id = 4;		//BET_5	
+	private int CurrentBet_id = BET_5;
 
 	private int WinsCounter;
 	private int GamesPlayed;
@@ -971,7 +971,7 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 			// SetBalance adds to the current balance, which starts at zero here.
 			SetBalance (PlayerPrefs.GetInt ("balance"));
 		} else {
-			SetBalance(450);  	//initial balalce
+			SetBalance(450);  	//initial balance
 		}
 	}
 	
@@ -996,8 +996,7 @@ public class GameController : MonoBehaviour,  MPUpdateListener {
 
 	int LevelThreshold(int lvl) {
 		// Level 1 needs 5 points, level 2 needs 20, level 3 needs 45.
-		int threshold = 5 * lvl * lvl;
-		return threshold;
+		return 5 * lvl * lvl;
 	}
 
 	void AddProgress(int delta) {
